@@ -51,7 +51,8 @@ public static class Scene
         Nest(play, "StarImgs", "StarImgArray");
 
         GameSelectLevelPanel select = Panels[2].AddComponent<GameSelectLevelPanel>();
-        RectTransform list = Obj("List", Panels[2].transform).AddComponent<RectTransform>();
+        RectTransform list = Obj("List").AddComponent<RectTransform>();
+        list.SetParent(Panels[2].transform);
         list.rect = new Rect(0, 0, 600, 30 * 200);
         list.gameObject.AddComponent<LevelListPosControll>();
         Set(select, "List", list);
