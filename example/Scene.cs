@@ -42,7 +42,7 @@ public static class Scene
         Fill(Panels[0].AddComponent<GameMainPanel>());
 
         GamePlayPanel play = Panels[1].AddComponent<GamePlayPanel>();
-        Set(play, "StarImgArray", Many("Star", 3, Panels[1].transform, false, typeof(Image)));
+        Set(play, "StarImgArray", Many("Star", 3, Panels[1].transform, true, typeof(Image)));
         Guide(play, "CommonGuide", 3);
         Guide(play, "LevelModelGuide", 2);
         Fill(play);
