@@ -286,10 +286,10 @@ public class GameManage : MonoBehaviour
 
         //这里为了让颜色咔一声变，不要快速渐变
         PreColorIndex = NowColorIndex;
-        // There are twelve colour sets. The lerp is only reloaded when the index goes up, so
-        // wrapping from 11 to 0 keeps the old gradient.
+        // There are twelve colour sets. The lerp is reloaded whenever the index changes, including
+        // the wrap from 11 to 0.
         NowColorIndex = (ColorIndex + LevelNum) % 12;
-        if (NowColorIndex > PreColorIndex)
+        if (NowColorIndex != PreColorIndex)
         {
             GetRGBLerp(NowColorIndex);
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -132,5 +134,35 @@ public class RoundTests : GameTest
         PlaceAt(3.5f);
         Assert.True(Shown("GameSettlementPanel"));
         Assert.False(Shown("GameRevivePanel"));
+    }
+
+    // Step 1 to 10 of a colour set's gradient, in the game's integer steps
+    private static Color Step(int set, int step)
+    {
+        int[] c = new[] { "StartR", "StartG", "StartB", "EndR", "EndG", "EndB" }.Select(a => int.Parse(ResolveXml.ColorList[set].Attribute(a))).ToArray();
+        return new Color((c[0] + (c[3] - c[0]) / 10 * step) / 255f, (c[1] + (c[4] - c[1]) / 10 * step) / 255f, (c[2] + (c[5] - c[2]) / 10 * step) / 255f, 1);
+    }
+
+    private static Color ColourOf(Transform block)
+    {
+        return block.Find("toweritem").GetComponent<Renderer>().material.color;
+    }
+
+    [Fact]
+    public void FloorTenWrapsFromTheLastColourSetToTheFirstAndSpeedsUp()
+    {
+        Scene.Load();
+        typeof(GameManage).GetField("ColorIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Game, 11);
+        Run("click EndLessModelBtn", "wait 1", "click GameBeginBtn", "wait 0.6");
+        for (int floor = 0; floor < 10; floor++)
+        {
+            Assert.Equal(5f, GameData.speed);
+            PlaceAt(0);
+        }
+
+        Assert.Equal(Step(11, 1), ColourOf(Block(0)));
+        Assert.Equal(Step(11, 10), ColourOf(Block(9)));
+        Assert.Equal(Step(0, 1), ColourOf(Private<GameObject>(Game, "tower").transform));
+        Assert.Equal(5.04f, GameData.speed, 4);
     }
 }
