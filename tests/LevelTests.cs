@@ -45,6 +45,7 @@ public class LevelTests : GameTest
         Assert.Equal(2, GameData.NowSelectLevel);
         Run("click CancelBtn", "click CancelBtn", "wait 0.6");
         Assert.Equal("3/90", Text("StarNumText"));
+        Assert.Equal("0", Text("scoreText"));
     }
 
     [Fact]

@@ -8,11 +8,13 @@ public class MenuTests : GameTest
     [Fact]
     public void StartShowsTheMenuOverAColouredGroundAndRaisedTower()
     {
+        SaveRecords(3, 2);
+        CommonTool.SetStringPlayerPrefs("HistoryRecord", "12");
         Scene.Load();
         Scene.Wait(0.5f);
 
-        Assert.Equal("0", Text("scoreText"));
-        Assert.Equal("0/90", Text("StarNumText"));
+        Assert.Equal("12", Text("scoreText"));
+        Assert.Equal("5/90", Text("StarNumText"));
         Assert.Equal(30, GameData.LevelList.Count);
         Assert.Equal(3, Scene.TowerPar.position.y, 3);
         Color ground = GameObject.Find("TowerBase").GetComponent<Renderer>().material.color;

@@ -99,8 +99,9 @@ namespace UnityEngine
             }
         }
 
-        // Calls Awake/OnEnable on behaviours that became active and OnDisable on those that stopped being so
-        internal static void Sync()
+        // Calls Awake/OnEnable on behaviours under root (all when null) that became active and OnDisable on
+        // those that stopped being so
+        internal static void Sync(GameObject root = null)
         {
             if (loading)
             {
@@ -109,6 +110,10 @@ namespace UnityEngine
             for (int i = 0; i < behaviours.Count; i++)
             {
                 MonoBehaviour b = behaviours[i];
+                if (root != null && !Under(b.transform, root.transform))
+                {
+                    continue;
+                }
                 bool active = b.gameObject.activeInHierarchy;
                 if (active && !b.enabled_)
                 {
@@ -130,6 +135,18 @@ namespace UnityEngine
             }
             behaviours.RemoveAll(b => b.destroyed);
             objects.RemoveAll(o => o.destroyed);
+        }
+
+        private static bool Under(Transform t, Transform root)
+        {
+            for (; (object)t != null; t = t.parent)
+            {
+                if (ReferenceEquals(t, root))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static void Each(string method)

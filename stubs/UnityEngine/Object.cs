@@ -58,7 +58,7 @@ namespace UnityEngine
             Engine.loading = loading;
             copy.name = source.name + "(Clone)";
             copy.transform.localPosition = source.transform.position;
-            Engine.Sync();
+            Engine.Sync(copy);
             return copy as T;
         }
 
@@ -135,7 +135,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             activeSelf = value;
-            Engine.Sync();
+            Engine.Sync(this);
         }
 
         public T GetComponent<T>()
@@ -169,7 +169,7 @@ namespace UnityEngine
             if (c is MonoBehaviour b)
             {
                 Engine.behaviours.Add(b);
-                Engine.Sync();
+                Engine.Sync(this);
             }
             return c;
         }
@@ -290,7 +290,7 @@ namespace UnityEngine
             Vector3 world = position;
             Attach(p);
             position = world;
-            Engine.Sync();
+            Engine.Sync(gameObject);
         }
 
         internal void Attach(Transform p)
