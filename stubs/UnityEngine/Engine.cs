@@ -81,6 +81,7 @@ namespace UnityEngine
             objects.Clear();
             routines.Clear();
             destroyQueue.Clear();
+            // Drops the tweens, whose targets are gone
             DG.Tweening.ShortcutExtensions.Step(float.MaxValue);
             pressed = keyDown = null;
             Quitting = false;

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UI, events and event-system modules (only what the scripts use).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
