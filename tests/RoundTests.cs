@@ -63,7 +63,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void MissOffersARevivedThenSettlesWithANewRecord()
+    public void MissOffersAReviveThenSettlesWithANewRecord()
     {
         StartEndless();
         PlaceAt(0);
