@@ -150,7 +150,12 @@ public static class Scene
 
     private static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        Field(target, field).SetValue(target, value);
+    }
+
+    private static FieldInfo Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
     }
 
     // Fills each serialized field not set yet with a child of the script's object named after the field
@@ -190,7 +195,7 @@ public static class Scene
 
     private static Transform[] Transforms(MonoBehaviour script, string field)
     {
-        object value = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(script);
+        object value = Field(script, field).GetValue(script);
         GameObject[] array = value as GameObject[] ?? new[] { value as GameObject };
         return array.Select(g => g != null ? g.transform : ((Component)value).transform).ToArray();
     }
