@@ -828,6 +828,7 @@ public class GameManage : MonoBehaviour
         // spawn from again. Below floor 1 it falls back to towerClone.
         Destroy(tower);
         towerIndex -= 1;
+        GameData.NowFloor = towerIndex;
         // Only the last drop's points are removed, so a second undo in a row takes away the same
         // PreScore again.
         NowScores -= PreScore;
@@ -850,10 +851,10 @@ public class GameManage : MonoBehaviour
 
 
         GameObject destoryTower = TowerPar.Find("newtower" + towerIndex.ToString()).gameObject;
-        // The respawn happens before the old block is hidden; InitTowerChild already reassigns the
-        // current block, and the old one is only deactivated, not destroyed.
+        // The respawn happens before the old block is destroyed; InitTowerChild already reassigns the
+        // current block.
         InitTowerChild(towerIndex, iswhitchTOBeInit);
-        destoryTower.SetActive(false);
+        Destroy(destoryTower);
 
         if (ContinuPerfectTimes > 0)
         {

@@ -20,13 +20,39 @@ public class PowerUpTests : GameTest
         Run("click ResetBtn");
         Assert.Equal("1", Text("score"));
         Assert.Equal(points, Private<int>(Game, "NowScores"));
-        Assert.False(Block(1).gameObject.activeSelf);
+        Assert.Null(Block(1));
         Assert.False(Shown("ResetBtn"));
 
         Run("click RetardBtn");
         Assert.Equal(2.5f, GameData.speed);
         Scene.Wait(15);
         Assert.Equal(5f, GameData.speed);
+    }
+
+    [Fact]
+    public void UndoneFloorLeavesTheCountAndTheTower()
+    {
+        Scene.Load();
+        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6");
+        PlaceAt(0);
+        PlaceAt(0);
+        Run("click ResetBtn");
+        PlaceAt(3.5f);
+        Run("click GameRevivePanel/CancelBtn");
+        Assert.Equal("1", Text("NewRecordScore"));
+
+        Engine.Unload();
+        Scene.Load();
+        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6");
+        PlaceAt(0.6f);
+        PlaceAt(0.5f);
+        Run("click ResetBtn");
+        PlaceAt(0);
+        PlaceAt(3.5f);
+        Run("click ReviveBtn");
+        Transform below = GameObject.Find("newtower1").transform;
+        Assert.Equal(new Vector3(3, 0.5f, 3), below.localScale);
+        Assert.Equal(0, below.position.x, 3);
     }
 
     [Fact]
