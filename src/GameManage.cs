@@ -253,8 +253,8 @@ public class GameManage : MonoBehaviour
         // 关卡模式下，星星颜色渐变以及后续逻辑判断
         if (GameData.IsLevelMode)
         {
-            // Reaching the level's floor count ends the level. Three stars are set here only when
-            // the top threshold is met; otherwise the star count is left as it is.
+            // Reaching the level's floor count ends the level. The star count follows the final
+            // score by SetStarFillAmount's thresholds, with three stars from the top one on.
             if (mindex + 1 > NowLevelFloor)
             {
                 GameData.NowScore = NowScores;
@@ -267,6 +267,14 @@ public class GameManage : MonoBehaviour
                 if (NowScores >= LevelList[NowLevelIndex][2])
                 {
                     GameData.NowLevelStarNum = 3;
+                }
+                else if (NowScores > LevelList[NowLevelIndex][1])
+                {
+                    GameData.NowLevelStarNum = 2;
+                }
+                else if (NowScores > LevelList[NowLevelIndex][0])
+                {
+                    GameData.NowLevelStarNum = 1;
                 }
 
                 UIManager.Instance.ShowPanel("GameSettlementPanel");

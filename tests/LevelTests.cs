@@ -75,6 +75,24 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void TheLastFloorCountsTowardTheSecondStar()
+    {
+        // Level 1: five floors leave about 410 points, under the second star's 420; the last one passes it
+        Scene.Load();
+        StartLevel(1);
+        for (int i = 0; i < 4; i++)
+        {
+            PlaceAt(0);
+        }
+        PlaceAt(2.7f);
+        Assert.Equal(1, GameData.NowLevelStarNum);
+        PlaceAt(0);
+
+        Assert.True(Shown("NextLevelBtn"));
+        Assert.Equal(2, Assert.Single(PlayerDataOperator.GetInstance().LoadPlayerData().list_levelScore).starCount);
+    }
+
+    [Fact]
     public void NextLevelNeedsTwoStarsBelowLevel15AndThreeFrom15()
     {
         Scene.Load();
