@@ -83,5 +83,14 @@ public class MenuTests : GameTest
 
         // 44 % of the screen plus one spacing (a thirtieth of the list, scaled to the screen) per record
         Assert.Equal(0.44f * 2272 + 3 * (6000 / 30f) * 2, Scene.Find("List").transform.position.y, 2);
+
+        // A level won in the same run moves it up by one more
+        Run("click Level 4", "wait 0.5", "click GameBeginBtn", "wait 0.6");
+        for (int i = 0; i < 9; i++)
+        {
+            PlaceAt(0);
+        }
+        Run("click SelectLevelBtn", "wait 0.6");
+        Assert.Equal(0.44f * 2272 + 4 * (6000 / 30f) * 2, Scene.Find("List").transform.position.y, 2);
     }
 }
