@@ -3,6 +3,13 @@ using Xunit;
 
 public class PowerUpTests : GameTest
 {
+    // An endless round started with the undo power-up granted
+    private static void StartWithUndo()
+    {
+        Scene.Load();
+        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6");
+    }
+
     [Fact]
     public void AdsGrantSlowDownAndUndo()
     {
@@ -32,8 +39,7 @@ public class PowerUpTests : GameTest
     [Fact]
     public void UndoneFloorLeavesTheCountAndTheTower()
     {
-        Scene.Load();
-        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6");
+        StartWithUndo();
         PlaceAt(0);
         PlaceAt(0);
         Run("click ResetBtn");
@@ -42,8 +48,7 @@ public class PowerUpTests : GameTest
         Assert.Equal("1", Text("NewRecordScore"));
 
         Engine.Unload();
-        Scene.Load();
-        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6");
+        StartWithUndo();
         PlaceAt(0.6f);
         PlaceAt(0.5f);
         Run("click ResetBtn");
@@ -58,8 +63,8 @@ public class PowerUpTests : GameTest
     [Fact]
     public void UndoOnFloorZeroDoesNothing()
     {
-        Scene.Load();
-        Run("click EndLessModelBtn", "wait 1", "click GetResetBtn", "click GameBeginBtn", "wait 0.6", "click ResetBtn");
+        StartWithUndo();
+        Run("click ResetBtn");
         Assert.True(Shown("ResetBtn"));
         Assert.Equal(0, Private<int>(Game, "towerIndex"));
         PlaceAt(0);
