@@ -90,6 +90,11 @@ public class LevelTests : GameTest
 
         Assert.True(Shown("NextLevelBtn"));
         Assert.Equal(2, Assert.Single(PlayerDataOperator.GetInstance().LoadPlayerData().list_levelScore).starCount);
+
+        // The round after a win places one floor a press
+        Run("click RestartBtn", "wait 1", "click GameBeginBtn", "wait 0.6");
+        PlaceAt(0);
+        Assert.False(Shown("GameRevivePanel"));
     }
 
     [Fact]

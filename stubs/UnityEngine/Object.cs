@@ -215,6 +215,12 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
+            // As in Unity, an inactive object starts no coroutine
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.Log("Coroutine couldn't be started because the game object '" + gameObject.name + "' is inactive!");
+                return;
+            }
             Engine.Routine r = new Engine.Routine { owner = this, it = routine };
             if (r.Step())
             {
