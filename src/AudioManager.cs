@@ -7,27 +7,31 @@ public class AudioManager : MonoBehaviour
 {
     public AudioSource m_audioSource;//重建唱片机
     [SerializeField]
-    private AudioClip[] m_audioClips;//添加唱片
-    private Dictionary<string,AudioClip> m_audioClipsDic;
+    private AudioClip[] m_audioClips = new AudioClip[0];//添加唱片
+    private Dictionary<string,AudioClip> m_audioClipsDic = new Dictionary<string, AudioClip>();
     private static AudioManager _instance;//单例模式
     public static AudioManager Instance{
         get{
             if(_instance==null){
-                _instance=new AudioManager();//如果为空创建音频管理器
+                _instance=new GameObject("AudioManager").AddComponent<AudioManager>();//如果为空创建音频管理器
             }
             return _instance;//返回实例化audiomanger（）的值
         }
     }
     private void Awake()
     {
-        // Whichever instance wakes last becomes the static reference.
+        // Whichever instance wakes last becomes the static reference; the one before it is destroyed.
+        if (_instance != null && _instance != this)
+        {
+            Destroy(_instance.gameObject);
+        }
         _instance = this;//指向音频管理器AudioManager
         DontDestroyOnLoad(gameObject);//切换场景保留自身
     }
     // Start is called before the first frame update
     void Start()
     {
-        // OncePlay must not run before Start, because the dictionary is null until then.
+        // Until Start the dictionary is empty, so OncePlay reports every clip as missing.
         m_audioClipsDic = new Dictionary<string, AudioClip>();//实例化字典
         for (int i = 0; i < m_audioClips.Length; i++)
         {

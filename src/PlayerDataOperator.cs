@@ -15,7 +15,7 @@ public class PlayerDataOperator : MonoBehaviour
     public static PlayerDataOperator GetInstance()
     {
         if (_Instance==null) {
-            _Instance = new PlayerDataOperator();
+            _Instance = new GameObject("PlayerDataOperator").AddComponent<PlayerDataOperator>();
         }
         return _Instance;
     }
@@ -31,9 +31,10 @@ public class PlayerDataOperator : MonoBehaviour
             // The binder restricts which types the file may name. Without it, deserialising would
             // build any type recorded in the file.
             Formatter.Binder = new PlayerDataBinder();
-            FileStream file = File.Open(path, FileMode.Open);
-            playerData = (PlayerData)Formatter.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(path, FileMode.Open))
+            {
+                playerData = (PlayerData)Formatter.Deserialize(file);
+            }
         }
         else
         {
@@ -50,13 +51,14 @@ public class PlayerDataOperator : MonoBehaviour
         path = SetPath();
         BinaryFormatter Formatter = new BinaryFormatter();
         // FileMode.Create truncates an existing save, so each save rewrites the whole record list.
-        FileStream file = new FileStream(path, FileMode.Create);
-        Formatter.Serialize(file, playerData);
-        file.Close();
+        using (FileStream file = new FileStream(path, FileMode.Create))
+        {
+            Formatter.Serialize(file, playerData);
+        }
     }
     /// <summary>
-    /// Only Android and the Windows player assign a path. On any other platform, the field's
-    /// earlier value is returned unchanged.
+    /// The Windows player keeps the save under streamingAssetsPath, every other platform under
+    /// persistentDataPath.
     /// </summary>
     private string SetPath()
     {
@@ -69,6 +71,11 @@ public class PlayerDataOperator : MonoBehaviour
         else if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
             path = Application.streamingAssetsPath + "/playerData.txt";
+        }
+        //Editor and other platforms
+        else
+        {
+            path = Application.persistentDataPath + "/playerData.txt";
         }
         return path;
     }

@@ -20,14 +20,18 @@ public class UIManager : MonoBehaviour
             // If two panels share a name, the later one wins.
             PanelPrefabDic[PanelArray[i].name] = PanelArray[i];
         }
-        // Whichever instance runs Awake last becomes Instance.
+        // Whichever instance runs Awake last becomes Instance; the one before it is destroyed.
+        if (Instance != null && Instance != this)
+        {
+            Destroy(Instance.gameObject);
+        }
         Instance = this;
         DontDestroyOnLoad(gameObject);
     }
 
     public void ShowPanel(string panelName)
     {
-        foreach (GameObject p in PanelPrefabDic.Values)
+        foreach (GameObject p in PanelArray)
         {
             p.SetActive(false);//关闭面板
         }
@@ -113,7 +117,12 @@ public class UIManager : MonoBehaviour
     public void ShowUIPanel(int type)
     {
         Debug.Log(UIPanel.UIPanelConfig.UIPanelPath((UIPanel.Panel)type));
-        // Each call replaces the stored clone for this type with a fresh instance.
+        // Each call replaces the stored clone for this type with a fresh instance and destroys the old one.
+        GameObject oldPanel;
+        if (mPanelDic.TryGetValue(type, out oldPanel))
+        {
+            Destroy(oldPanel);
+        }
         mPanelDic[type] = LoadPanelByType(UIPanel.UIPanelConfig.UIPanelPath((UIPanel.Panel)type));
     }
     //加载指定类型的界面

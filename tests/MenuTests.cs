@@ -46,7 +46,12 @@ public class MenuTests : GameTest
     [Fact]
     public void SoundsPlayThroughTheOneSourceAndUnknownClipsAreReported()
     {
+        // Read before the scene has one, Instance is an AudioManager with no clips; the scene's takes over
+        AudioManager.Instance.OncePlay("click");
+        Assert.Contains("当前播放列表中不存在要播放的音频文件", Output);
+
         Scene.Load();
+        int start = Output.Length;
         Run("click EndLessModelBtn");
         Assert.Contains("sound: click", Output);
 
@@ -55,7 +60,7 @@ public class MenuTests : GameTest
 
         Assert.Equal("7", AudioManager.Instance.m_audioSource.clip.name);
         Assert.DoesNotContain("sound: missing", Output);
-        Assert.Contains("当前播放列表中不存在要播放的音频文件", Output);
+        Assert.Contains("当前播放列表中不存在要播放的音频文件", Output.Substring(start));
     }
 
     [Fact]
@@ -71,6 +76,11 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "GamePlayPanel(Clone)", "LevelSekectPanel(Clone)" }, Enumerable.Range(0, root.childCount).Select(i => root.GetChild(i).gameObject.name));
         Assert.False(root.GetChild(0).gameObject.activeSelf);
         Assert.True(root.GetChild(1).gameObject.activeSelf);
+
+        // A panel shown by name leaves the loaded prefabs active, so a later clone is active too
+        UIManager.Instance.ShowPanel("GameMainPanel");
+        UIManager.Instance.ShowPanel((int)Panel.GamePlayPanel);
+        Assert.True(root.GetChild(root.childCount - 1).gameObject.activeSelf);
     }
 
     [Fact]
