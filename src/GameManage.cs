@@ -369,15 +369,20 @@ public class GameManage : MonoBehaviour
 
         // Parenting is delayed 0.2 s to match the parent's move tween, so the new block is not
         // pulled down while the tower is still moving.
+        GameObject spawned = tower;
         StartCoroutine(() =>
         {
-            tower.transform.SetParent(TowerPar);//延迟放入父节点
+            // A block already placed and destroyed in the meantime is left alone.
+            if (spawned != null)
+            {
+                spawned.transform.SetParent(TowerPar);//延迟放入父节点
+            }
         }, 0.2f);
 
      
         // The mesh size is read once per spawn and later multiplied by the child scale in
         // SetTowerSP to get world length.
-        length = tower.transform.Find("toweritem").GetComponent<MeshFilter>().mesh.bounds.size;
+        length = tower.transform.Find("toweritem").GetComponent<MeshFilter>().sharedMesh.bounds.size;
     }
 
     //根据Perfect修正塔物体
@@ -388,7 +393,7 @@ public class GameManage : MonoBehaviour
 
         PreColorIndex = NowColorIndex;
         NowColorIndex = (ColorIndex + LevelNum) % 12;
-        if (NowColorIndex > PreColorIndex)
+        if (NowColorIndex != PreColorIndex)
         {
             GetRGBLerp(NowColorIndex);
         }
@@ -693,9 +698,7 @@ public class GameManage : MonoBehaviour
                 {
                     effect3.SetActive(false);
                     effect3.SetActive(true);
-                    // Unlike the z branch, the effect's depth scale goes in the third component
-                    // here, matching the x-sliding orientation.
-                    effect3.transform.localScale = new Vector3(effectScaleX, 1, effectScaleY);
+                    effect3.transform.localScale = new Vector3(effectScaleX, effectScaleY, 1f);
                     effect3kuang.transform.localScale = new Vector3(effectScaleX, effectScaleY, 1f);
                     KuoSanPar.SetActive(false);
                     KuoSanPar.SetActive(true);
@@ -937,6 +940,7 @@ public class GameManage : MonoBehaviour
         towerIndex = 0;//清空层数
         NowScores = 0;//清空分数
         PreScore = 0;//清空上一次记录
+        ContinuPerfectTimes = 0;//清空连续次数
 
         // The tower starts below view and tweens up to its resting height of 3, as it does in
         // Awake.

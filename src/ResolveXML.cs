@@ -13,8 +13,8 @@ public class ResolveXml : MonoBehaviour
 
 
     /// <summary>
-    /// The lists are static and only ever appended to, so a second Awake (scene reload or duplicate
-    /// object) adds every table again.
+    /// The lists are static; each Awake (scene reload or duplicate object) empties them before
+    /// reading the tables again.
     /// </summary>
     public static  List<SecurityElement> ColorList = new List<SecurityElement>();
     public static List<SecurityElement> ScaleList = new List<SecurityElement>();
@@ -34,6 +34,9 @@ public class ResolveXml : MonoBehaviour
         LevelImgAsset imgAsset = Resources.Load<LevelImgAsset>("LevelImgAsset");
         LevelImgArray = imgAsset.LevelImg;
         LevelName = imgAsset.LevelName;
+        ColorList.Clear();
+        ScaleList.Clear();
+        LevelList.Clear();
 
         SecurityParser xmlDoc = new SecurityParser();
         SecurityParser xmlDoc2 = new SecurityParser();

@@ -294,6 +294,11 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
+
+        public Mesh sharedMesh
+        {
+            get { return mesh; }
+        }
     }
 
     public class TextMesh : Component
