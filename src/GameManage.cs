@@ -112,7 +112,7 @@ public class GameManage : MonoBehaviour
         //解析Xml数据
         for (int i = 0; i < ResolveXml.ColorList.Count; i++)
         {
-            List<int> colorList = new List<int>(); ;
+            List<int> colorList = new List<int>();
             colorList.Add(int.Parse(ResolveXml.ColorList[i].Attribute("StartR")));
             colorList.Add(int.Parse(ResolveXml.ColorList[i].Attribute("StartG")));
             colorList.Add(int.Parse(ResolveXml.ColorList[i].Attribute("StartB")));
@@ -129,7 +129,7 @@ public class GameManage : MonoBehaviour
 
         for (int i = 0; i < ResolveXml.LevelList.Count; i++)
         {
-            List<int> levelList = new List<int>(); ;
+            List<int> levelList = new List<int>();
             levelList.Add(int.Parse(ResolveXml.LevelList[i].Attribute("Star1")));
             levelList.Add(int.Parse(ResolveXml.LevelList[i].Attribute("Star2")));
             levelList.Add(int.Parse(ResolveXml.LevelList[i].Attribute("Star3")));
@@ -328,7 +328,7 @@ public class GameManage : MonoBehaviour
             }
         }
 
-        tower = Instantiate(obj) as GameObject;
+        tower = Instantiate(obj);
         tower.name = "newtower" + towerIndex;//重新给克隆体命名
         // The colour goes from the group's start colour toward its end colour in tenths. RGBLerp.R
         // / 10 uses CommonTool's field type; if that is an int, the division truncates.
@@ -417,7 +417,7 @@ public class GameManage : MonoBehaviour
             }
         }
 
-        tower = Instantiate(obj) as GameObject;
+        tower = Instantiate(obj);
         tower.name = "newtower" + towerIndex;//重新给克隆体命名
         Color color = new Color((TowerColorList[NowColorIndex][0] + RGBLerp.R / 10 * levelnum) / 255f,
             (TowerColorList[NowColorIndex][1] + RGBLerp.G / 10 * levelnum) / 255f,
@@ -467,7 +467,7 @@ public class GameManage : MonoBehaviour
                 return;
             }
 
-            newTower = Instantiate(tower) as GameObject;
+            newTower = Instantiate(tower);
             newTower.name = "newtower" + towerIndex;
             newTower.transform.SetParent(TowerPar);
             tower.SetActive(false);//让初始塔物体不可见
@@ -572,7 +572,7 @@ public class GameManage : MonoBehaviour
                     
 
                 //生成最终出界的塔
-                GameObject outtower = Instantiate(newTower) as GameObject;
+                GameObject outtower = Instantiate(newTower);
                 // The falling piece gets exactly the cut width, so kept plus falling always equals
                 // the width before the drop.
                 outtower.transform.localScale = new Vector3(newTower.transform.localScale.x, newTower.transform.localScale.y, result);
@@ -643,7 +643,7 @@ public class GameManage : MonoBehaviour
                 return;
             }
 
-            newTower = Instantiate(tower) as GameObject;
+            newTower = Instantiate(tower);
             newTower.name = "newtower" + towerIndex;
             newTower.transform.SetParent(TowerPar);
             tower.SetActive(false);//让初始塔物体不可见
@@ -729,7 +729,7 @@ public class GameManage : MonoBehaviour
                 }
 
                 //生成最终出界的塔
-                GameObject outtower = Instantiate(newTower) as GameObject;
+                GameObject outtower = Instantiate(newTower);
                 outtower.transform.SetParent(TowerPar);
                 outtower.transform.localScale = new Vector3(result, newTower.transform.localScale.y, newTower.transform.localScale.z);
 
@@ -810,17 +810,17 @@ public class GameManage : MonoBehaviour
         if (NowScores <= LevelList[NowLevelIndex][0])
         {
             StarIndex = 0;
-            StarFillAmount = (float)NowScores / (float)LevelList[NowLevelIndex][0];
+            StarFillAmount = (float)NowScores / LevelList[NowLevelIndex][0];
         }
         else if (NowScores <= LevelList[NowLevelIndex][1] && NowScores > LevelList[NowLevelIndex][0])
         {
             StarIndex = 1;
-            StarFillAmount = (float)(NowScores - LevelList[NowLevelIndex][0]) / (float)(LevelList[NowLevelIndex][1] - LevelList[NowLevelIndex][0]);
+            StarFillAmount = (float)(NowScores - LevelList[NowLevelIndex][0]) / (LevelList[NowLevelIndex][1] - LevelList[NowLevelIndex][0]);
         }
         else if (NowScores > LevelList[NowLevelIndex][1] && NowScores <= LevelList[NowLevelIndex][2])
         {
             StarIndex = 2;
-            StarFillAmount = (float)(NowScores - LevelList[NowLevelIndex][1]) / (float)(LevelList[NowLevelIndex][2] - LevelList[NowLevelIndex][1]);
+            StarFillAmount = (float)(NowScores - LevelList[NowLevelIndex][1]) / (LevelList[NowLevelIndex][2] - LevelList[NowLevelIndex][1]);
         }
         else
         {
