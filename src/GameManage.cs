@@ -51,8 +51,8 @@ public class GameManage : MonoBehaviour
     private float HistoryFloorPosY;//历史最高层的对应位置
 
     private int ColorIndex;//哪个颜色序列
-    private int LevelNum;//当前是第几层塔的集合
-    private int levelnum;//集合中的个体
+    private int FloorGroup;//当前是第几层塔的集合
+    private int GroupStep;//集合中的个体
     private int NowColorIndex;//当前颜色
     private int PreColorIndex;//之前颜色
 
@@ -287,16 +287,16 @@ public class GameManage : MonoBehaviour
         }
 
         PreTowerBase = obj;//记录碰撞的物体
-        // The block's colour group changes every ten floors; levelnum is its position 1 to 10
+        // The block's colour group changes every ten floors; GroupStep is its position 1 to 10
         // within the group and sets the gradient step.
-        LevelNum = (int)Mathf.Floor(mindex / 10);
-        levelnum = (mindex % 10) + 1;
+        FloorGroup = (int)Mathf.Floor(mindex / 10);
+        GroupStep = (mindex % 10) + 1;
 
         //这里为了让颜色咔一声变，不要快速渐变
         PreColorIndex = NowColorIndex;
         // There are twelve colour sets. The lerp is reloaded whenever the index changes, including
         // the wrap from 11 to 0.
-        NowColorIndex = (ColorIndex + LevelNum) % 12;
+        NowColorIndex = (ColorIndex + FloorGroup) % 12;
         if (NowColorIndex != PreColorIndex)
         {
             GetRGBLerp(NowColorIndex);
@@ -307,11 +307,11 @@ public class GameManage : MonoBehaviour
         {
             // Speed increases every spawn by a step that grows with the group, so it compounds
             // rather than rising only every ten floors.
-            GameData.speed = GameData.speed + 0.02f * LevelNum;
+            GameData.speed = GameData.speed + 0.02f * FloorGroup;
         }
         else
         {
-            GameData.speed = GameData.speed + 0.04f * LevelNum;
+            GameData.speed = GameData.speed + 0.04f * FloorGroup;
         }
 
         //以下为塔的生成逻辑
@@ -332,9 +332,9 @@ public class GameManage : MonoBehaviour
         tower.name = "newtower" + towerIndex;//重新给克隆体命名
         // The colour goes from the group's start colour toward its end colour in tenths. RGBLerp.R
         // / 10 uses CommonTool's field type; if that is an int, the division truncates.
-        Color color = new Color((TowerColorList[NowColorIndex][0] + RGBLerp.R / 10 * levelnum) / 255f,
-            (TowerColorList[NowColorIndex][1] + RGBLerp.G / 10 * levelnum) / 255f,
-            (TowerColorList[NowColorIndex][2] + RGBLerp.B / 10 * levelnum) / 255f, 1);
+        Color color = new Color((TowerColorList[NowColorIndex][0] + RGBLerp.R / 10 * GroupStep) / 255f,
+            (TowerColorList[NowColorIndex][1] + RGBLerp.G / 10 * GroupStep) / 255f,
+            (TowerColorList[NowColorIndex][2] + RGBLerp.B / 10 * GroupStep) / 255f, 1);
         tower.transform.Find("toweritem").GetComponent<Renderer>().material.color = color;
 
         TowerControll towerControll = tower.GetComponent<TowerControll>();
@@ -386,13 +386,13 @@ public class GameManage : MonoBehaviour
     }
 
     //根据Perfect修正塔物体
-    private void InitToweByPerfect(int mindex, GameObject obj)
+    private void InitTowerByPerfect(int mindex, GameObject obj)
     {
-        LevelNum = (int)Mathf.Floor(mindex / 10);
-        levelnum = (mindex % 10) + 1;
+        FloorGroup = (int)Mathf.Floor(mindex / 10);
+        GroupStep = (mindex % 10) + 1;
 
         PreColorIndex = NowColorIndex;
-        NowColorIndex = (ColorIndex + LevelNum) % 12;
+        NowColorIndex = (ColorIndex + FloorGroup) % 12;
         if (NowColorIndex != PreColorIndex)
         {
             GetRGBLerp(NowColorIndex);
@@ -400,11 +400,11 @@ public class GameManage : MonoBehaviour
 
         if (GameData.IsRetard)
         {
-            GameData.speed = GameData.speed + 0.02f * LevelNum;
+            GameData.speed = GameData.speed + 0.02f * FloorGroup;
         }
         else
         {
-            GameData.speed = GameData.speed + 0.04f * LevelNum;
+            GameData.speed = GameData.speed + 0.04f * FloorGroup;
         }
 
         if (mindex > 2)
@@ -419,9 +419,9 @@ public class GameManage : MonoBehaviour
 
         tower = Instantiate(obj);
         tower.name = "newtower" + towerIndex;//重新给克隆体命名
-        Color color = new Color((TowerColorList[NowColorIndex][0] + RGBLerp.R / 10 * levelnum) / 255f,
-            (TowerColorList[NowColorIndex][1] + RGBLerp.G / 10 * levelnum) / 255f,
-            (TowerColorList[NowColorIndex][2] + RGBLerp.B / 10 * levelnum) / 255f, 1);
+        Color color = new Color((TowerColorList[NowColorIndex][0] + RGBLerp.R / 10 * GroupStep) / 255f,
+            (TowerColorList[NowColorIndex][1] + RGBLerp.G / 10 * GroupStep) / 255f,
+            (TowerColorList[NowColorIndex][2] + RGBLerp.B / 10 * GroupStep) / 255f, 1);
         tower.transform.Find("toweritem").GetComponent<Renderer>().material.color = color;
         // Unlike InitTowerChild, the parent is moved at once here and the block is parented
         // straight away, so it lines up exactly over obj.
@@ -555,7 +555,7 @@ public class GameManage : MonoBehaviour
 
                 // The kept piece is centred halfway between the moving block and the block below,
                 // which is the middle of their overlap on this axis.
-                float finalX = (tower.transform.position.z + PreTowerBase.transform.position.z) / 2.0f;
+                float finalZ = (tower.transform.position.z + PreTowerBase.transform.position.z) / 2.0f;
 
                 // The kept width is the old width minus the overhang, so the next block is spawned
                 // from this narrower copy and every later layer can only shrink or stay the same.
@@ -563,11 +563,11 @@ public class GameManage : MonoBehaviour
 
                 if (towerIndex <= 2)
                 {
-                    newTower.transform.position = new Vector3(newTower.transform.position.x, 4.75f + towerIndex * 0.5f, finalX);
+                    newTower.transform.position = new Vector3(newTower.transform.position.x, 4.75f + towerIndex * 0.5f, finalZ);
                 }
                 else
                 {
-                    newTower.transform.position = new Vector3(newTower.transform.position.x, 5.75f, finalX);
+                    newTower.transform.position = new Vector3(newTower.transform.position.x, 5.75f, finalZ);
                 }
                     
 
@@ -580,26 +580,26 @@ public class GameManage : MonoBehaviour
 
                 // The falling piece goes on the side the block overshot: past the lower block's
                 // centre in the positive direction puts it on the positive side.
-                if (finalX > PreTowerBase.transform.position.z)
+                if (finalZ > PreTowerBase.transform.position.z)
                 {
                     if (towerIndex <= 2)
                     {
-                        outtower.transform.position = new Vector3(outtower.transform.position.x, 4.75f + towerIndex * 0.5f, finalX + ((towerLen / 2) * PreTowerBase.transform.localScale.z));
+                        outtower.transform.position = new Vector3(outtower.transform.position.x, 4.75f + towerIndex * 0.5f, finalZ + ((towerLen / 2) * PreTowerBase.transform.localScale.z));
                     }
                     else
                     {
-                        outtower.transform.position = new Vector3(outtower.transform.position.x, 5.75f, finalX + ((towerLen / 2) * PreTowerBase.transform.localScale.z));
+                        outtower.transform.position = new Vector3(outtower.transform.position.x, 5.75f, finalZ + ((towerLen / 2) * PreTowerBase.transform.localScale.z));
                     }
                 }
                 else
                 {
                     if (towerIndex <= 2)
                     {
-                        outtower.transform.position = new Vector3(outtower.transform.position.x, 4.75f + towerIndex * 0.5f, finalX - ((towerLen / 2) * PreTowerBase.transform.localScale.z));
+                        outtower.transform.position = new Vector3(outtower.transform.position.x, 4.75f + towerIndex * 0.5f, finalZ - ((towerLen / 2) * PreTowerBase.transform.localScale.z));
                     }
                     else
                     {
-                        outtower.transform.position = new Vector3(outtower.transform.position.x, 5.75f, finalX - ((towerLen / 2) * PreTowerBase.transform.localScale.z));
+                        outtower.transform.position = new Vector3(outtower.transform.position.x, 5.75f, finalZ - ((towerLen / 2) * PreTowerBase.transform.localScale.z));
                     }
                 }
                     
@@ -844,14 +844,14 @@ public class GameManage : MonoBehaviour
         // PreScore again.
         NowScores -= PreScore;
 
-        GameObject iswhitchTOBeInit = null;
+        GameObject belowTower = null;
         if (towerIndex > 0)
         {
-            iswhitchTOBeInit = TowerPar.Find("newtower" + (towerIndex - 1).ToString()).gameObject;
+            belowTower = TowerPar.Find("newtower" + (towerIndex - 1).ToString()).gameObject;
         }
         else
         {
-            iswhitchTOBeInit = towerClone;
+            belowTower = towerClone;
         }
 
         // Going back to floor 2 returns the parent to its resting height of 3.
@@ -861,11 +861,11 @@ public class GameManage : MonoBehaviour
         }
 
 
-        GameObject destoryTower = TowerPar.Find("newtower" + towerIndex.ToString()).gameObject;
+        GameObject undoneTower = TowerPar.Find("newtower" + towerIndex.ToString()).gameObject;
         // The respawn happens before the old block is destroyed; InitTowerChild already reassigns the
         // current block.
-        InitTowerChild(towerIndex, iswhitchTOBeInit);
-        Destroy(destoryTower);
+        InitTowerChild(towerIndex, belowTower);
+        Destroy(undoneTower);
 
         if (ContinuPerfectTimes > 0)
         {
@@ -894,9 +894,9 @@ public class GameManage : MonoBehaviour
 
         if (towerIndex > 0)
         {
-            GameObject iswhitchTOBeInit = TowerPar.Find("newtower" + (towerIndex - 1).ToString()).gameObject;
-            iswhitchTOBeInit.transform.localScale = new Vector3(3, 0.5f, 3);
-            iswhitchTOBeInit.transform.position = new Vector3(0, iswhitchTOBeInit.transform.position.y, 0);
+            GameObject belowTower = TowerPar.Find("newtower" + (towerIndex - 1).ToString()).gameObject;
+            belowTower.transform.localScale = new Vector3(3, 0.5f, 3);
+            belowTower.transform.position = new Vector3(0, belowTower.transform.position.y, 0);
         }
 
         if (HistoryFloor > 0 && !GameData.IsLevelMode && HistoryFloor > towerIndex)
