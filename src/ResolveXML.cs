@@ -26,9 +26,9 @@ public class ResolveXml : MonoBehaviour
     {
         // Resources.Load returns null if the asset is missing, so ToString here throws rather than
         // yielding an empty document.
-        string filePath=Resources.Load("XML/TowerColor").ToString();
-        string filePath2 = Resources.Load("XML/ScaleXML").ToString();
-        string filePath3 = Resources.Load("XML/LevelXML").ToString();
+        string colorXml=Resources.Load("XML/TowerColor").ToString();
+        string scaleXml = Resources.Load("XML/ScaleXML").ToString();
+        string levelXml = Resources.Load("XML/LevelXML").ToString();
 
         // LevelImgAsset must exist under Resources with this exact name, or the next line throws.
         LevelImgAsset imgAsset = Resources.Load<LevelImgAsset>("LevelImgAsset");
@@ -38,35 +38,35 @@ public class ResolveXml : MonoBehaviour
         ScaleList.Clear();
         LevelList.Clear();
 
-        SecurityParser xmlDoc = new SecurityParser();
-        SecurityParser xmlDoc2 = new SecurityParser();
-        SecurityParser xmlDoc3 = new SecurityParser();
-        xmlDoc.LoadXml(filePath);
-        xmlDoc2.LoadXml(filePath2);
-        xmlDoc3.LoadXml(filePath3);
-        SecurityElement root = xmlDoc.ToXml();
-        SecurityElement root2 = xmlDoc2.ToXml();
-        SecurityElement root3 = xmlDoc3.ToXml();
-        // Only direct children tagged "table" are kept; any other element at the root is ignored.
-        foreach (SecurityElement item in root.Children)
+        SecurityParser colorDoc = new SecurityParser();
+        SecurityParser scaleDoc = new SecurityParser();
+        SecurityParser levelDoc = new SecurityParser();
+        colorDoc.LoadXml(colorXml);
+        scaleDoc.LoadXml(scaleXml);
+        levelDoc.LoadXml(levelXml);
+        SecurityElement colorRoot = colorDoc.ToXml();
+        SecurityElement scaleRoot = scaleDoc.ToXml();
+        SecurityElement levelRoot = levelDoc.ToXml();
+        // Only direct children tagged "table" are kept; any other element at a root is ignored.
+        foreach (SecurityElement item in colorRoot.Children)
         {
             if (item.Tag.Equals("table"))
             {
                 ColorList.Add(item);
             }
         }
-        foreach(SecurityElement item2 in root2.Children)
+        foreach(SecurityElement item in scaleRoot.Children)
         {
-            if (item2.Tag.Equals("table"))
+            if (item.Tag.Equals("table"))
             {
-                ScaleList.Add(item2);
+                ScaleList.Add(item);
             }
         }
-        foreach (SecurityElement item3 in root3.Children)
+        foreach (SecurityElement item in levelRoot.Children)
         {
-            if (item3.Tag.Equals("table"))
+            if (item.Tag.Equals("table"))
             {
-                LevelList.Add(item3);
+                LevelList.Add(item);
             }
         }
     }

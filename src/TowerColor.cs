@@ -18,9 +18,9 @@ public class TowerColor : MonoBehaviour
     public static List<SecurityElement> ColorList = new List<SecurityElement>();
     void Awake()
     {
-        string filePath = Resources.Load("XML/TowerColor").ToString();
+        string colorXml = Resources.Load("XML/TowerColor").ToString();
        SecurityParser xmlDoc = new SecurityParser();
-       xmlDoc.LoadXml(filePath);
+       xmlDoc.LoadXml(colorXml);
        SecurityElement root = xmlDoc.ToXml();
         foreach(SecurityElement item in root.Children)
         {
