@@ -39,7 +39,7 @@ public class GamePlayPanel : MonoBehaviour
 
     IEnumerator currentAnimation;
     private List<float> StarimgFillAmount = new List<float>();
-    private bool[] StartStarAniMation = {true, true, true};
+    private bool[] StartStarAnimation = {true, true, true};
     private int GuideSteps;
     private bool IsEndLessModelGuide;
     private bool IsLevelModelGuide;
@@ -56,14 +56,14 @@ public class GamePlayPanel : MonoBehaviour
 
        // A guide is shown only while its PlayerPrefs key is still empty; finishing the guide
        // writes "true" so it never shows again.
-       IsEndLessModelGuide = CommonTool.GetStringPlayerPrefs("EndLessModelGuide", string.Empty)==string.Empty?true:false;
-       IsLevelModelGuide = CommonTool.GetStringPlayerPrefs("LevelModelGuide", string.Empty)==string.Empty?true:false;
+       IsEndLessModelGuide = CommonTool.GetStringPlayerPrefs("EndLessModelGuide", string.Empty)==string.Empty;
+       IsLevelModelGuide = CommonTool.GetStringPlayerPrefs("LevelModelGuide", string.Empty)==string.Empty;
     }
 
     void OnEnable()
     {
         // Resets to the pre-round layout: power-up and begin buttons visible, stacking button
-        // hidden behind nothing.
+        // hidden.
         InitBtns(false);
         
         GoOnBtn.gameObject.SetActive(false);
@@ -225,9 +225,9 @@ public class GamePlayPanel : MonoBehaviour
     /// <summary>
     /// Reward callback: 0 grants the slow power-up, any other value grants undo.
     /// </summary>
-    void SetPropStatus(int mindex)
+    void SetPropStatus(int propBtnID)
     {
-        if (mindex == 0)
+        if (propBtnID == 0)
         {
             GetRetardCallBack();
         }
@@ -267,7 +267,7 @@ public class GamePlayPanel : MonoBehaviour
         for (int i = 0; i < StarImgArray.Length;i++)
         {
             StarImgArray[i].GetComponent<Image>().fillAmount = 0;
-            StartStarAniMation[i] = true;
+            StartStarAnimation[i] = true;
         }
     }
 
@@ -350,9 +350,9 @@ public class GamePlayPanel : MonoBehaviour
         }
     }
 
-    void SetScoreText(int mindex,bool IsPerfect,int times)
+    void SetScoreText(int shownScore,bool IsPerfect,int times)
     {
-        score.text = mindex.ToString();
+        score.text = shownScore.ToString();
         // times is the perfect-placement streak: 1 shows the single badge, more than 1 shows the
         // combo badge with its count.
         perfectImg.SetActive(times==1);
@@ -395,9 +395,9 @@ public class GamePlayPanel : MonoBehaviour
 
             // Each star pulses to 1.2 scale and back only once per round; InitLevelData rearms the
             // flags.
-            if (StartStarAniMation[StarIndex-1])
+            if (StartStarAnimation[StarIndex-1])
             {
-                StartStarAniMation[StarIndex-1] = false;
+                StartStarAnimation[StarIndex-1] = false;
                 StarImgArray[StarIndex - 1].transform.DOScale(1.2f, 0.5f);
                 StartCoroutine(() =>
                 {
