@@ -102,17 +102,13 @@ public class UIManager : MonoBehaviour
     }
     public bool IsPanelShow(int type)
     {
-        bool isOpen = true;
-        bool isShow = false;
-        GameObject clonePanel = null;
+        GameObject clonePanel;
 
         mPanelDic.TryGetValue(type, out clonePanel);
 
         // An inactive or never-created clone counts as not shown, so the next ShowPanel makes a
         // new clone.
-        isShow = clonePanel != null && clonePanel.activeSelf == isOpen;
-
-        return isShow;
+        return clonePanel != null && clonePanel.activeSelf;
     }
     public void ShowUIPanel(int type)
     {
