@@ -9,13 +9,13 @@ public class CommonTool
     {
         public int R, G, B;
     }
-    public static string GetStringPlayerPrefs(string str,string s)
+    public static string GetStringPlayerPrefs(string key,string defaultValue)
     {
-        return PlayerPrefs.GetString(str,s);
+        return PlayerPrefs.GetString(key,defaultValue);
     }
-    public static void SetStringPlayerPrefs(string str,string v)
+    public static void SetStringPlayerPrefs(string key,string value)
     {
-        PlayerPrefs.SetString(str, v);
+        PlayerPrefs.SetString(key, value);
     }
     /// <summary>
     /// 获取颜色RGB值得到颜色差值
