@@ -13,7 +13,7 @@ public class TowerControll : MonoBehaviour
     /// <summary>
     /// One direction flag serves both axes: true moves toward +4, false toward -4.
     /// </summary>
-    private bool flageZ = true;
+    private bool towardPositive = true;
 
     /// <summary>
     /// Records the start z and turns off X motion, so only one axis moves at a time.
@@ -46,12 +46,12 @@ public class TowerControll : MonoBehaviour
            
             // Past z 4 the flag flips and this frame's step is undone; from then on the else
             // branch handles the return leg.
-            if (this.transform.position.z >= 0 && flageZ)
+            if (this.transform.position.z >= 0 && towardPositive)
             {
                 this.transform.Translate(Vector3.forward * Time.deltaTime * GameData.speed, Space.World);
                 if (this.transform.position.z > 4)
                 {
-                    flageZ = false;
+                    towardPositive = false;
                     this.transform.Translate(-Vector3.forward * Time.deltaTime * GameData.speed, Space.World);
                 }
                 
@@ -61,7 +61,7 @@ public class TowerControll : MonoBehaviour
             else
                 {
                 
-                if (flageZ)
+                if (towardPositive)
                 {
                     this.transform.Translate(Vector3.forward * Time.deltaTime * GameData.speed, Space.World);
                 }
@@ -71,7 +71,7 @@ public class TowerControll : MonoBehaviour
                 // by up to one frame's step.
                 if (this.transform.position.z < -4)
                 {
-                    flageZ = true;
+                    towardPositive = true;
                 }
 
             }
@@ -80,17 +80,17 @@ public class TowerControll : MonoBehaviour
 
 
 
-        // Same back-and-forth as the z block; it shares flageZ, so switching axis carries over the
-        // current direction.
+        // Same back-and-forth as the z block; it shares towardPositive, so switching axis carries
+        // over the current direction.
         if (this.moveX)
         {
 
-            if (this.transform.position.x >= 0 && flageZ)
+            if (this.transform.position.x >= 0 && towardPositive)
             {
                 this.transform.Translate(Vector3.right * Time.deltaTime * GameData.speed, Space.World);
                 if (this.transform.position.x > 4)
                 {
-                    flageZ = false;
+                    towardPositive = false;
                     this.transform.Translate(-Vector3.right * Time.deltaTime * GameData.speed, Space.World);
                 }
 
@@ -100,7 +100,7 @@ public class TowerControll : MonoBehaviour
             else
             {
 
-                if (flageZ)
+                if (towardPositive)
                 {
                     this.transform.Translate(Vector3.right* Time.deltaTime * GameData.speed, Space.World);
                 }
@@ -108,7 +108,7 @@ public class TowerControll : MonoBehaviour
 
                 if (this.transform.position.x < -4)
                 {
-                    flageZ = true;
+                    towardPositive = true;
                 }
 
             }
