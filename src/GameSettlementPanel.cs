@@ -33,7 +33,7 @@ public class GameSettlementPanel : MonoBehaviour
     [SerializeField] private Text AchieveName;
 
     private string HistoryRecord;
-    private PlayerLevelRecord playerdata;
+    private PlayerLevelRecord levelRecord;
 
     private List<List<int>> LevelList = new List<List<int>>();
 
@@ -52,12 +52,11 @@ public class GameSettlementPanel : MonoBehaviour
 
     void OnEnable()
     {
-        bool flag = GameData.IsLevelMode;
-        LevelMode.SetActive(flag);
-        EndlessMode.SetActive(!flag);
+        LevelMode.SetActive(GameData.IsLevelMode);
+        EndlessMode.SetActive(!GameData.IsLevelMode);
         NextLevelBtn.gameObject.SetActive(false);
-        SelectLevelBtn.gameObject.SetActive(flag);
-        if (flag)
+        SelectLevelBtn.gameObject.SetActive(GameData.IsLevelMode);
+        if (GameData.IsLevelMode)
         {
             // Levels below 15 unlock the next with 2 stars; level 15 and up need all 3.
             if (GameData.NowSelectLevel<15&&GameData.NowLevelStarNum>=2)
@@ -92,16 +91,16 @@ public class GameSettlementPanel : MonoBehaviour
             CommonTool.GetLevelRecord();
             
             PlayerData.GetInstance().list_levelScore = GameData.List_LevelRecord;
-            playerdata.starCount = GameData.NowLevelStarNum;
-            playerdata.LevelIndex = GameData.NowSelectLevel;
+            levelRecord.starCount = GameData.NowLevelStarNum;
+            levelRecord.LevelIndex = GameData.NowSelectLevel;
             // Records are stored by level order: a level past the end is appended, an existing one
             // is replaced only when it earns more stars.
-            if (playerdata.LevelIndex>GameData.List_LevelRecord.Count)
+            if (levelRecord.LevelIndex>GameData.List_LevelRecord.Count)
             {
-                PlayerData.GetInstance().list_levelScore.Add(playerdata);
-            }else if (PlayerData.GetInstance().list_levelScore[playerdata.LevelIndex-1].starCount<playerdata.starCount)
+                PlayerData.GetInstance().list_levelScore.Add(levelRecord);
+            }else if (PlayerData.GetInstance().list_levelScore[levelRecord.LevelIndex-1].starCount<levelRecord.starCount)
             {
-                PlayerData.GetInstance().list_levelScore[playerdata.LevelIndex-1] = playerdata;
+                PlayerData.GetInstance().list_levelScore[levelRecord.LevelIndex-1] = levelRecord;
             }
 
             PlayerDataOperator.GetInstance().SavePlayerData();
